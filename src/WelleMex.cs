@@ -1364,6 +1364,7 @@ namespace WelleMex
             //screen could be (is likely) different from the original screen that derived the hard-coded 400x250 limits.
             FormMinimized = (this.Width < this.MinimumSize.Width || this.Height < this.MinimumSize.Height) ? true : false;
             if (!FormMinimized) SavePersistence();  //if it's not minimized save... just in case.
+            if (option == null) return;  //the options window is created only once the form is shown.
 
             if (ShowOptionsWindow.Checked)
             {
