@@ -1291,12 +1291,18 @@ namespace WelleMex
         }
         private void knownPointsClick(object sender, EventArgs e)
         {
-
+            PointF p = new PointF(0, 0);  //the (Origin) item, when there are no known points.
+            foreach (Feature f in FeatureList)
+                if (f.Text == ((ToolStripItem)sender).Text) p = f.Location;
+            SetMapCenter(p);
         }
 
         private void waypointGotoClick(object sender, EventArgs e)
         {
-
+            PointF p = new PointF(0, 0);  //the (Origin) item, when there are no waypoints.
+            for (int i = 0; i < waypoint_names.Count(); i++)
+                if (waypoint_names[i] == ((ToolStripItem)sender).Text) p = waypoint_lat_long[i];
+            SetMapCenter(p);
         }
 
         private void KnownPointsMenuBuild()
