@@ -107,7 +107,7 @@ namespace WelleMex
                 else if (s == "BLUE") return Color.Blue;
                 else if (s == "VIOLET") return Color.Violet;
                 else if (s == "GRAY") return Color.Gray;
-                else if (s == "GREY") return Color.White;
+                else if (s == "GREY") return Color.Gray;
                 else if (s == "WHITE") return Color.White;
                 else return Color.Black;
             }
