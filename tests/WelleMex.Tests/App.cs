@@ -70,8 +70,7 @@ namespace WelleMex.Tests
 
         public object Field(string name) => Of(Map, name);
 
-        public void SetField(string name, object value) =>
-            typeof(MapForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Map, value);
+        public void SetField(string name, object value) => Set(Map, name, value);
 
         /// <summary>Calls a private method of the map form; the caller is on the UI thread.</summary>
         public object Call(string name, params object[] args) =>
@@ -92,6 +91,9 @@ namespace WelleMex.Tests
         public static object Of(object o, string name) =>
             o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 
+        public static void Set(object o, string name, object value) =>
+            o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
+
         /// <summary>Each trail as (tag, its data); a datum is read with Of(datum, "Location") and the like.</summary>
         public List<KeyValuePair<string, List<object>>> Trails() => Ui(() =>
             ((IEnumerable)Field("Trails")).Cast<IEnumerable>()
@@ -104,7 +106,7 @@ namespace WelleMex.Tests
             string sentinel = "END" + Guid.NewGuid().ToString("N").Substring(0, 6);
             using (var udp = new UdpClient())
             {
-                foreach (string d in datagrams.Concat(new[] { "MAP-UPDATE," + sentinel + ",1,1,0,RED" }))
+                foreach (string d in datagrams.Concat(new[] { "MAP-UPDATE," + sentinel + ",1.0,1.0,0,RED" }))
                 {
                     byte[] bytes = Encoding.UTF8.GetBytes(d);
                     udp.Send(bytes, bytes.Length, "127.0.0.1", 65001);
