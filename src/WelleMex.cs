@@ -175,6 +175,9 @@ namespace WelleMex
         private void DvlMap_Shown(object sender, EventArgs e)
         {
             option = new OptionsScreen(this);
+            option.noImageryRadio.CheckedChanged += noImageryRadio_CheckedChanged;
+            option.fetchImageryRadio.CheckedChanged += noImageryRadio_CheckedChanged;
+            option.useCacheRadio.CheckedChanged += noImageryRadio_CheckedChanged;
             option.Visible = true;
             ShowOptionsWindow.Visible = true;
             ShowOptionsWindow.BringToFront();
@@ -1042,7 +1045,7 @@ namespace WelleMex
                             if (TR0.X < 0) continue;
                             if (TR0.Y < 0) continue;
 
-                            Image i0 = Image.FromFile(fname);
+                            Image i0 = Image.FromFile(fname.Replace('\\', Path.DirectorySeparatorChar));
                             Point bl = LatLongToMap(TileToLatLong(new Point(0, 0), new PointF(lon, lat), zoom, tile_pixels, tile_pixels));
                             Point tr = LatLongToMap(TileToLatLong(new Point(tile_pixels - 1, tile_pixels - 1 - overlap), new PointF(lon, lat), zoom, tile_pixels, tile_pixels));
                             gMap.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
@@ -1112,7 +1115,7 @@ namespace WelleMex
 
         private string TileUrl(double center_latitude, double center_longitude, int zoom)
         {
-            string myURL = "https://maps.googleapis.com/maps/api/staticmap?center=" +
+            string myURL = Properties.Settings.Default.MapServerUrl + "?center=" +
             center_latitude.ToString("0.000000") + "," + center_longitude.ToString("0.000000") +
                 "&size=640x640&zoom=" + zoom.ToString() + "&scale=" + Google_map_scale.ToString() +"&maptype=satellite" +
                 "&key=YOUR_API_KEY";

@@ -15,5 +15,15 @@ namespace WelleMex.Properties
                 return defaultInstance;
             }
         }
+
+        [ApplicationScopedSetting]
+        [DefaultSettingValue("https://maps.googleapis.com/maps/api/staticmap")]
+        public string MapServerUrl
+        {
+            get
+            {
+                return (string)this["MapServerUrl"];
+            }
+        }
     }
 }

@@ -1,9 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -17,7 +19,8 @@ namespace WelleMex.Tests
 {
     /// <summary>
     /// The one running WelleMex, started through Program.Main as a user starts it, with the Desktop
-    /// and data folders pointed at a temporary folder that holds the tests' Known Points.txt.
+    /// and data folders pointed at a temporary folder that holds the tests' Known Points.txt, and
+    /// MapServerUrl pointed at the static-map stand-in, started here on 127.0.0.1.
     /// </summary>
     public sealed class App
     {
@@ -45,6 +48,13 @@ namespace WelleMex.Tests
             File.WriteAllText(KnownPointsFile, KnownPoints);
             Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Desktop);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Data);
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string port = ((IPEndPoint)free.LocalEndpoint).Port.ToString();
+            free.Stop();
+            new Thread(() => Assembly.Load("StaticMapServer").EntryPoint.Invoke(null, new object[] { new[] { port } })) { IsBackground = true }.Start();
+            var settings = (ApplicationSettingsBase)typeof(MapForm).Assembly.GetType("WelleMex.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings["MapServerUrl"] = "http://127.0.0.1:" + port + "/staticmap";
             UiThread = new Thread(() => typeof(MapForm).Assembly.EntryPoint.Invoke(null, null));
             UiThread.SetApartmentState(ApartmentState.STA);
             UiThread.IsBackground = true;
