@@ -848,7 +848,7 @@ namespace WelleMex
                     new Size(MapPicturebox.Width, MapPicturebox.Height),
                     CopyPixelOperation.SourceCopy);
                 }
-                Clipboard.SetImage(bitmap);
+                Clipboard.SetImage(new Bitmap(bitmap));
             }
         }
         private void Picture_MouseClick(object sender, MouseEventArgs e)

@@ -93,10 +93,9 @@ namespace WelleMex.Tests
         }
 
         [Fact]
-        public void CopyToClipboard_MenuAndRightClickHandTheMapToTheClipboard()
+        public void CopyToClipboard_MenuAndRightClickLeaveAUsableMapOnTheClipboard()
         {
-            // Mono keeps the image that Clipboard.SetImage is given rather than a copy, and the program disposes
-            // it right after, so the clipboard can't be read back here: the test sees the image handed over.
+            // Mono's clipboard keeps the image it is handed and reads it when another program asks for it.
             var clipboard = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11")
                 .GetField("Clipboard", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
             var handed = app.Ui(() => new Action[]
@@ -107,9 +106,10 @@ namespace WelleMex.Tests
             {
                 App.Set(clipboard, "image_source", null);
                 copy();
-                return App.Of(clipboard, "image_source");
+                return ((Image)App.Of(clipboard, "image_source")).Size;
             }).ToArray());
-            Assert.All(handed, image => Assert.IsType<Bitmap>(image));
+            Size map = app.Ui(() => ((PictureBox)app.Field("MapPicturebox")).Size);
+            Assert.Equal(new[] { map, map }, handed);
         }
     }
 }
