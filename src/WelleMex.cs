@@ -833,6 +833,7 @@ namespace WelleMex
         }
         private void Picture_MouseEnter(object sender, EventArgs e)
         {
+            MapPicturebox.Focus();
         }
         void copyToClipboard()
         {

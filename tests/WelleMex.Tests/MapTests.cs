@@ -43,6 +43,31 @@ namespace WelleMex.Tests
         }
 
         [Fact]
+        public void Wheel_OverTheMapZoomsItOnceThePointerHasEntered()
+        {
+            var box = (PictureBox)app.Field("MapPicturebox");
+            app.Ui(() =>
+            {
+                app.Call("SetZoom", 1f);
+                Cursor.Position = new Point(Screen.PrimaryScreen.Bounds.Right - 1, Screen.PrimaryScreen.Bounds.Bottom - 1);
+                Cursor.Position = box.PointToScreen(new Point(box.Width * 3 / 4, box.Height * 3 / 4));
+            });
+            App.Wait(() => app.Ui(() => box.Focused), "the map to take the focus");
+            // Mono hands a wheel turn to the window that holds the focus.
+            var focus = (IntPtr)typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11")
+                .GetField("FocusWindow", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            float zoom = app.Ui(() =>
+            {
+                var wheel = Message.Create(focus, 0x20A, (IntPtr)(120 << 16), IntPtr.Zero);
+                typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(Control.FromHandle(focus), new object[] { wheel });
+                return (float)app.Field("map_window_zoom_factor");
+            });
+            app.Ui(() => app.Call("SetZoom", 1f));
+            Assert.Equal(1.1f, zoom);
+        }
+
+        [Fact]
         public void MapToLatLong_InvertsLatLongToMapWithinAPixel()
         {
             var p = new PointF(10.502f, 47.601f);
