@@ -104,6 +104,10 @@ namespace WelleMex.Tests
         public static void Set(object o, string name, object value) =>
             o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
 
+        /// <summary>A private static field of Mono's X11 driver, such as its Clipboard or FocusWindow.</summary>
+        public static object X11(string name) =>
+            typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+
         /// <summary>Each trail as (tag, its data); a datum is read with Of(datum, "Location") and the like.</summary>
         public List<KeyValuePair<string, List<object>>> Trails() => Ui(() =>
             ((IEnumerable)Field("Trails")).Cast<IEnumerable>()

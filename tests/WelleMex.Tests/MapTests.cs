@@ -54,8 +54,7 @@ namespace WelleMex.Tests
             });
             App.Wait(() => app.Ui(() => box.Focused), "the map to take the focus");
             // Mono hands a wheel turn to the window that holds the focus.
-            var focus = (IntPtr)typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11")
-                .GetField("FocusWindow", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            var focus = (IntPtr)App.X11("FocusWindow");
             float zoom = app.Ui(() =>
             {
                 var wheel = Message.Create(focus, 0x20A, (IntPtr)(120 << 16), IntPtr.Zero);
@@ -121,8 +120,7 @@ namespace WelleMex.Tests
         public void CopyToClipboard_MenuAndRightClickLeaveAUsableMapOnTheClipboard()
         {
             // Mono's clipboard keeps the image it is handed and reads it when another program asks for it.
-            var clipboard = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11")
-                .GetField("Clipboard", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            var clipboard = App.X11("Clipboard");
             var handed = app.Ui(() => new Action[]
             {
                 () => app.Item("copyToClipboardToolStripMenuItem").PerformClick(),
