@@ -684,7 +684,7 @@ namespace WelleMex
             {
                 if (sr.EndOfStream) break;
                 string text = sr.ReadLine();
-                text.Trim(new char[] { ' ', '\t' });
+                text = text.Trim(new char[] { ' ', '\t' });
                 if (text.Length == 0)
                 {
                     continue;

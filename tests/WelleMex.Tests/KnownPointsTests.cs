@@ -49,6 +49,12 @@ namespace WelleMex.Tests
         }
 
         [Fact]
+        public void KnownPoints_IndentedCommentIsSkipped()
+        {
+            Assert.Equal("Maps known features successfully loaded = 0", LoadFeatures(" \t# an indented comment"));
+        }
+
+        [Fact]
         public void KnownPoints_MissingFileGivesTheOpenError()
         {
             Assert.StartsWith("Could not open maps known features file", LoadFeatures(null));
