@@ -1221,7 +1221,7 @@ namespace WelleMex
             {
                 MessageBox.Show(this,"Error binding to socket, is there another instance of MivevikTracker or DVLConsole running?");
                 ex.ToString();
-                Application.Exit();
+                Environment.Exit(1);
             }
         }
 

@@ -130,10 +130,10 @@ namespace WelleMex.Tests
         }
     }
 
-    /// <summary>Runs File → Close last, since it ends the one running program.</summary>
+    /// <summary>Runs File → Close last, since it ends the one running program, and only then the tests named AfterClose.</summary>
     public sealed class CloseLast : ITestCaseOrderer
     {
         public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> testCases) where T : ITestCase =>
-            testCases.OrderBy(t => t.TestMethod.Method.Name.StartsWith("FileClose"));
+            testCases.OrderBy(t => t.TestMethod.Method.Name.StartsWith("FileClose") ? 1 : t.TestMethod.Method.Name.StartsWith("AfterClose") ? 2 : 0);
     }
 }
