@@ -139,19 +139,19 @@ namespace WelleMex
                         else if (parsed[2] == "E") sign = 1;
                         else if (parsed[2] == "W") sign = -1;
                         else
-                            return 0.0f;
+                            throw new FormatException(s);
 
                         int degree = int.Parse(parsed[0]) / 100; // truncate minutes.
                         int minutes = int.Parse(parsed[0]) % 100;
                         return (degree + (minutes + float.Parse("0." + parsed[1])) / 60.0f) * sign;
                     }
-                    return 0.0f;
+                    throw new FormatException(s);
                 }
                 catch (Exception ex)
                 {
                     ex.ToString();
                 }
-                return 0.0f;
+                throw new FormatException(s);
             }
         }
         private bool FormMinimized = false;
