@@ -1181,13 +1181,14 @@ namespace WelleMex
 
             if (tileUrl != "")
             {
-                fetched_background_image = TileImage(tileUrl);
-                if(fetched_background_image!= null)
+                Image image = TileImage(tileUrl);
+                if(image!= null)
                 {
                     map_image_meters_per_pixel = 0.5 * Feet / Math.Pow(2, (float)tile_zoom_level);
                     map_image_request_center = center;
                     map_image_zoom_requested = tile_zoom_level;
                 }
+                fetched_background_image = image;
             }
 
             request_in_progress = false;
