@@ -1132,7 +1132,10 @@ namespace WelleMex
                 {
                     using (Stream stream = webResponse.GetResponseStream())
                     {
-                        return Image.FromStream(stream);
+                        using (Image image = Image.FromStream(stream))
+                        {
+                            return new Bitmap(image);
+                        }
                     }
                 }
             }
