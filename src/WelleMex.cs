@@ -1024,13 +1024,13 @@ namespace WelleMex
                         foreach (string fname in fileEntries)
                         {
                             string[] Parsed = Path.GetFileName(fname).Split(new char[] { '~', '.' });
-                            if (Parsed.Count() != 5) return;
+                            if (Parsed.Count() != 5) continue;
                             float lat;
-                            if (!float.TryParse(Parsed[1], out lat)) return;
+                            if (!float.TryParse(Parsed[1], out lat)) continue;
                             float lon;
-                            if (!float.TryParse(Parsed[2], out lon)) return;
+                            if (!float.TryParse(Parsed[2], out lon)) continue;
                             int zoom;
-                            if (!int.TryParse(Parsed[3], out zoom)) return;
+                            if (!int.TryParse(Parsed[3], out zoom)) continue;
                             if (zoom != zoom_level) continue;
                             lat = lat / 1000000;
                             lon = lon / 1000000;
