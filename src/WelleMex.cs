@@ -1082,6 +1082,7 @@ namespace WelleMex
                     g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
                     g.DrawImage(fetched_background_image, new Rectangle(0, 0, MapPicturebox.Width, MapPicturebox.Height),
                         new Rectangle(BL0.X, BL0.Y, TR0.X - BL0.X, TR0.Y - BL0.Y), GraphicsUnit.Pixel);
+                    if (this.MapPicturebox.BackgroundImage != null) this.MapPicturebox.BackgroundImage.Dispose();
                     this.MapPicturebox.BackgroundImage = ToDisplay;
                     background_spoiled = false;
                 }
@@ -1109,6 +1110,7 @@ namespace WelleMex
             using (Graphics g = Graphics.FromImage(ToDisplay))
             {
                 g.Clear(mapBackgroundColor);
+                if (this.MapPicturebox.BackgroundImage != null) this.MapPicturebox.BackgroundImage.Dispose();
                 this.MapPicturebox.BackgroundImage = ToDisplay;
                 background_spoiled = false;
             }
