@@ -486,7 +486,7 @@ namespace WelleMex
                         {
                             Point screenP0 = LatLongToMap(icon.Location);
                             Rectangle rect = new Rectangle(screenP0.X - 3, screenP0.Y - 3, 7, 7);
-                            g.DrawEllipse(new Pen(icon.Color, 2), rect);
+                            using (Pen pen = new Pen(icon.Color, 2)) g.DrawEllipse(pen, rect);
                         }
                     }
                 }
@@ -498,7 +498,7 @@ namespace WelleMex
                         {
                             Point screenP0 = LatLongToMap(trail[i].Location);
                             Point screenP1 = LatLongToMap(trail[i - 1].Location);
-                            g.DrawLine(new Pen(trail[i].Color, 1), screenP0, screenP1);
+                            using (Pen pen = new Pen(trail[i].Color, 1)) g.DrawLine(pen, screenP0, screenP1);
                         }
                     }
                 }
