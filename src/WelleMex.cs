@@ -652,6 +652,7 @@ namespace WelleMex
             {
                 ex.ToString();
                 MessageBox.Show("Closing the window");
+                return;
             }
             var g = Graphics.FromImage(ForegroundMapImage);
             KeepROVinFrame();
