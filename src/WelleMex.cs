@@ -995,12 +995,14 @@ namespace WelleMex
                     (System.Math.Sign(lon) == 1 ? "+" : "-") +
                     ((int)(Math.Abs(lon) * 1000000)).ToString("00000000") + "~" +
                     tile_zoom_level.ToString("0") + ".PNG";
-                WebClient client = new WebClient();
-                client.DownloadFile(t, count_fname);
+                using (WebClient client = new WebClient())
+                {
+                    client.DownloadFile(t, count_fname);
+                }
             }
             catch (Exception ex)
             {
-                ex.ToString();
+                MessageBox.Show("Error caching the tile" + Environment.NewLine + t + Environment.NewLine + Environment.NewLine + ex.ToString());
             }
         }
         private void DrawBackgroundFromCache()
