@@ -300,9 +300,9 @@ namespace WelleMex
             //The tile_center, from this calculation, will be at screen tile_height/2, tile_width/2
             //We return the point in tile pixel coordinates corresponding to pos
 
-            double Clat = Math.Cos((double)tile_center.Y / 180.0 * Math.PI);
-            double dlat_dx = Google_map_scale * zoom0resolution / 360.0 * Math.Pow(2, (double)tile_zoom);
-            double dlon_dx = dlat_dx / (double)Clat;
+            double Clat = Math.Cos(tile_center.Y / 180.0 * Math.PI);
+            double dlat_dx = Google_map_scale * zoom0resolution / 360.0 * Math.Pow(2, tile_zoom);
+            double dlon_dx = dlat_dx / Clat;
 
             double dlat = (pos.Y - tile_center.Y) * dlon_dx;
             double dlon = (pos.X - tile_center.X) * dlat_dx;
@@ -317,12 +317,12 @@ namespace WelleMex
         {
             //takes a tile center in lat,long and the tile_zoom, tile_width, tile_height and returns the lat,long position
             //of the (x, y) tile coordinates
-            double Clat = Math.Cos((double)tile_center.Y / 180.0 * Math.PI);
-            double dlat_dx = Google_map_scale * zoom0resolution / 360.0 * Math.Pow(2, (double)tile_zoom);
-            double dlon_dx = dlat_dx / (double)Clat;
+            double Clat = Math.Cos(tile_center.Y / 180.0 * Math.PI);
+            double dlat_dx = Google_map_scale * zoom0resolution / 360.0 * Math.Pow(2, tile_zoom);
+            double dlon_dx = dlat_dx / Clat;
 
-            double dy = (double)pos.Y - tile_height / 2.0;
-            double dx = (double)tile_width / 2.0 - pos.X;
+            double dy = pos.Y - tile_height / 2.0;
+            double dx = tile_width / 2.0 - pos.X;
 
             double dlat = dy / dlon_dx;
             double dlon = dx / dlat_dx;
@@ -597,7 +597,7 @@ namespace WelleMex
         private void DrawCacheBoundary(Graphics gMap)
         {
             double mpt = (163840.0 / 360.0) / Math.Pow(2, (float)option.ZoomTiles.Value) * 2.0;
-            double Clat = mpt * Math.Cos((double)centerMap.Y / 180.0 * Math.PI);
+            double Clat = mpt * Math.Cos(centerMap.Y / 180.0 * Math.PI);
 
             float vert_half_meters = (float)(Clat * (float)option.VertTiles.Value * 0.5);
             float horz_half_meters = (float)(mpt * (float)option.HorTiles.Value * 0.5);
@@ -965,20 +965,20 @@ namespace WelleMex
             //calculate the lat, long, first-tile-center
             double half_scale = (163840.0 / 360.0) / Math.Pow(2, (float)option.ZoomTiles.Value) * 1.90;  //0.95*2
             double mpt = half_scale;
-            double Clat = mpt * Math.Cos((double)centerMap.Y / 180.0 * Math.PI);
+            double Clat = mpt * Math.Cos(centerMap.Y / 180.0 * Math.PI);
             double cropped_width = mpt;
             double cropped_height = Clat;
-            double FirstCenLat = (double)centerMap.Y + 
-                               (Clat * (float)(float)option.VertTiles.Value)/ 2.0 - cropped_height/2.0;
-            double FirstCenLon = (double)centerMap.X - 
-                                ((mpt * (float)(float)option.HorTiles.Value)/2.0- cropped_width/2.0);
-            for (int j = 0; j < (float)(float)option.VertTiles.Value; j++)
+            double FirstCenLat = centerMap.Y + 
+                               (Clat * (float)option.VertTiles.Value)/ 2.0 - cropped_height/2.0;
+            double FirstCenLon = centerMap.X - 
+                                ((mpt * (float)option.HorTiles.Value)/2.0- cropped_width/2.0);
+            for (int j = 0; j < (float)option.VertTiles.Value; j++)
             {
-                for (int i = 0; i < (float)(float)option.HorTiles.Value; i++)
+                for (int i = 0; i < (float)option.HorTiles.Value; i++)
                 {
-                    double CenLat = FirstCenLat - Clat * (double)j;
-                    double CenLon = FirstCenLon + mpt * (double)i;
-                    SaveCacheFile(CenLat, CenLon, (double)(float)(float)option.ZoomTiles.Value, path);
+                    double CenLat = FirstCenLat - Clat * j;
+                    double CenLon = FirstCenLon + mpt * i;
+                    SaveCacheFile(CenLat, CenLon, (float)option.ZoomTiles.Value, path);
                 }
             }
             background_spoiled = true;
@@ -1160,7 +1160,7 @@ namespace WelleMex
         private void MakeMapRequestThread()  //the background thread method so the main UI thread doesn't stall
         {//this is a reasonable algorithm for selecting the precision of mapping.
 
-            float Feet = (float)(COE * Math.Cos((double)centerMap.Y / 180.0 * Math.PI));//meters around the circle of latitude
+            float Feet = (float)(COE * Math.Cos(centerMap.Y / 180.0 * Math.PI));//meters around the circle of latitude
             PointF center = centerMap;
             int size = MapPicturebox.Width;
             if (MapPicturebox.Height > size) size = MapPicturebox.Height;   //! = if (pixel width > pixel height) size=pixel width else size = pixel height
@@ -1170,7 +1170,7 @@ namespace WelleMex
                  
             const int crop_size = 640;
             //This loop selects the tile zoom level as deep as possible while still covering the screen
-            const double nominal_size = (double)crop_size * Google_map_scale * zoom0resolution / 360.0;
+            const double nominal_size = crop_size * Google_map_scale * zoom0resolution / 360.0;
 
             int tile_zoom_level;
             for (tile_zoom_level = 20; tile_zoom_level > 0; tile_zoom_level--)
@@ -1192,7 +1192,7 @@ namespace WelleMex
                 Image image = TileImage(tileUrl);
                 if(image!= null)
                 {
-                    map_image_meters_per_pixel = 0.5 * Feet / Math.Pow(2, (float)tile_zoom_level);
+                    map_image_meters_per_pixel = 0.5 * Feet / Math.Pow(2, tile_zoom_level);
                     map_image_request_center = center;
                     map_image_zoom_requested = tile_zoom_level;
                 }
