@@ -162,7 +162,7 @@ namespace WelleMex
             InitializeComponent();
             me = this;
             TimeOfDayTimer.Start();
-            MapPicturebox.MouseWheel += new MouseEventHandler(pictureBox1_MouseWheel);
+            MapPicturebox.MouseWheel += new MouseEventHandler(MapPicturebox_MouseWheel);
             string s = LoadFeatures();
             if (!s.StartsWith("Map")) MessageBox.Show(s);
             SetMapCenter(new PointF(-0.0f, 0.0f));
@@ -773,7 +773,7 @@ namespace WelleMex
             return "Maps known features successfully loaded = " + counter.ToString();
         }
         
-        private void pictureBox1_MouseWheel(object sender, MouseEventArgs e)
+        private void MapPicturebox_MouseWheel(object sender, MouseEventArgs e)
         {
             float f = 0.0f;
             if (e.Delta > 0)
@@ -1160,7 +1160,7 @@ namespace WelleMex
         private void MakeMapRequestThread()  //the background thread method so the main UI thread doesn't stall
         {//this is a reasonable algorithm for selecting the precision of mapping.
 
-            float Feet = (float)(COE * Math.Cos(centerMap.Y / 180.0 * Math.PI));//meters around the circle of latitude
+            float latitude_circle_meters = (float)(COE * Math.Cos(centerMap.Y / 180.0 * Math.PI));//meters around the circle of latitude
             PointF center = centerMap;
             int size = MapPicturebox.Width;
             if (MapPicturebox.Height > size) size = MapPicturebox.Height;   //! = if (pixel width > pixel height) size=pixel width else size = pixel height
@@ -1192,7 +1192,7 @@ namespace WelleMex
                 Image image = TileImage(tileUrl);
                 if(image!= null)
                 {
-                    map_image_meters_per_pixel = 0.5 * Feet / Math.Pow(2, tile_zoom_level);
+                    map_image_meters_per_pixel = 0.5 * latitude_circle_meters / Math.Pow(2, tile_zoom_level);
                     map_image_request_center = center;
                     map_image_zoom_requested = tile_zoom_level;
                 }
@@ -1297,7 +1297,7 @@ namespace WelleMex
             if (d.Tag == "ROV") Trails.Add(L);
             else Trails.Insert(0, L);
         }
-        private void gotoToolStripMenuItem_Click(object sender, PaintEventArgs e)
+        private void gotoToolStripMenuItem_Paint(object sender, PaintEventArgs e)
         {//This writes a sub-menu each for known points and waypoints.
             KnownPointsMenuBuild();
             WaypointsMenuBuild();
@@ -1415,7 +1415,7 @@ namespace WelleMex
         }
 
 
-        #region Designer Sectionw
+        #region Designer Section
 
         private MenuStrip menuStrip1;
         private ToolStripMenuItem fileToolStripMenuItem;
@@ -1428,14 +1428,14 @@ namespace WelleMex
         private ToolStripSeparator toolStripSeparator2;
         private ToolStripMenuItem copyToClipboardToolStripMenuItem;
         private ToolStripMenuItem waypointToolStripMenuItem;
-        private ToolStripMenuItem notImplementedToolStripMenuItem;
+        private ToolStripMenuItem addROVWaypointToolStripMenuItem;
         private ToolStripMenuItem addBoatWaypointToolStripMenuItem;
         private ToolStripMenuItem saveWaypointsToolStripMenuItem;
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Timer TimeOfDayTimer;
         private PictureBox MapPicturebox;
         private ToolStripMenuItem gotoToolStripMenuItem;
-        private ToolStripMenuItem rOVPosirionToolStripMenuItem;
+        private ToolStripMenuItem rOVPositionToolStripMenuItem;
         private ToolStripMenuItem boatPositionToolStripMenuItem;
         private ToolStripMenuItem knownPointsToolStripMenuItem;
         private ToolStripMenuItem xToolStripMenuItem1;
@@ -1477,11 +1477,11 @@ namespace WelleMex
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.copyToClipboardToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.waypointToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.notImplementedToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.addROVWaypointToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.addBoatWaypointToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveWaypointsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.gotoToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.rOVPosirionToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.rOVPositionToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.boatPositionToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.knownPointsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.xToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
@@ -1592,19 +1592,19 @@ namespace WelleMex
             // waypointToolStripMenuItem
             // 
             this.waypointToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.notImplementedToolStripMenuItem,
+            this.addROVWaypointToolStripMenuItem,
             this.addBoatWaypointToolStripMenuItem,
             this.saveWaypointsToolStripMenuItem});
             this.waypointToolStripMenuItem.Name = "waypointToolStripMenuItem";
             this.waypointToolStripMenuItem.Size = new System.Drawing.Size(70, 20);
             this.waypointToolStripMenuItem.Text = "Waypoint";
             // 
-            // notImplementedToolStripMenuItem
+            // addROVWaypointToolStripMenuItem
             // 
-            this.notImplementedToolStripMenuItem.Name = "notImplementedToolStripMenuItem";
-            this.notImplementedToolStripMenuItem.Size = new System.Drawing.Size(177, 22);
-            this.notImplementedToolStripMenuItem.Text = "Add ROV Waypoint";
-            this.notImplementedToolStripMenuItem.Click += new System.EventHandler(this.addROVWaypointToolStripMenuItem_Click);
+            this.addROVWaypointToolStripMenuItem.Name = "addROVWaypointToolStripMenuItem";
+            this.addROVWaypointToolStripMenuItem.Size = new System.Drawing.Size(177, 22);
+            this.addROVWaypointToolStripMenuItem.Text = "Add ROV Waypoint";
+            this.addROVWaypointToolStripMenuItem.Click += new System.EventHandler(this.addROVWaypointToolStripMenuItem_Click);
             // 
             // addBoatWaypointToolStripMenuItem
             // 
@@ -1623,21 +1623,21 @@ namespace WelleMex
             // gotoToolStripMenuItem
             // 
             this.gotoToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.rOVPosirionToolStripMenuItem,
+            this.rOVPositionToolStripMenuItem,
             this.boatPositionToolStripMenuItem,
             this.knownPointsToolStripMenuItem,
             this.waypointsToolStripMenuItem});
             this.gotoToolStripMenuItem.Name = "gotoToolStripMenuItem";
             this.gotoToolStripMenuItem.Size = new System.Drawing.Size(45, 20);
             this.gotoToolStripMenuItem.Text = "Goto";
-            this.gotoToolStripMenuItem.Paint += new System.Windows.Forms.PaintEventHandler(this.gotoToolStripMenuItem_Click);
+            this.gotoToolStripMenuItem.Paint += new System.Windows.Forms.PaintEventHandler(this.gotoToolStripMenuItem_Paint);
             // 
-            // rOVPosirionToolStripMenuItem
+            // rOVPositionToolStripMenuItem
             // 
-            this.rOVPosirionToolStripMenuItem.Name = "rOVPosirionToolStripMenuItem";
-            this.rOVPosirionToolStripMenuItem.Size = new System.Drawing.Size(147, 22);
-            this.rOVPosirionToolStripMenuItem.Text = "ROV Posirion";
-            this.rOVPosirionToolStripMenuItem.Click += new System.EventHandler(this.rOVPositionToolStripMenuItem_Click);
+            this.rOVPositionToolStripMenuItem.Name = "rOVPositionToolStripMenuItem";
+            this.rOVPositionToolStripMenuItem.Size = new System.Drawing.Size(147, 22);
+            this.rOVPositionToolStripMenuItem.Text = "ROV Posirion";
+            this.rOVPositionToolStripMenuItem.Click += new System.EventHandler(this.rOVPositionToolStripMenuItem_Click);
             // 
             // boatPositionToolStripMenuItem
             // 

@@ -16,7 +16,7 @@ namespace WelleMex.Tests
         public void GotoRovAndBoatPosition_CentreOnTheirLastPositions()
         {
             app.Send("MAP-UPDATE,ROV,10.5,20.5,0,RED", "MAP-UPDATE,TOPSIDE,12.5,22.5,0,GREEN", "MAP-UPDATE,ROV,11.5,21.5,0,RED");
-            Assert.Equal(new PointF(21.5f, 11.5f), app.Ui(() => { app.Item("rOVPosirionToolStripMenuItem").PerformClick(); return app.Center; }));
+            Assert.Equal(new PointF(21.5f, 11.5f), app.Ui(() => { app.Item("rOVPositionToolStripMenuItem").PerformClick(); return app.Center; }));
             Assert.Equal(new PointF(22.5f, 12.5f), app.Ui(() => { app.Item("boatPositionToolStripMenuItem").PerformClick(); return app.Center; }));
         }
 
@@ -38,7 +38,7 @@ namespace WelleMex.Tests
             app.Send("MAP-UPDATE,ROV,5.25,6.75,0,RED");
             PointF centre = app.Ui(() =>
             {
-                app.Item("notImplementedToolStripMenuItem").PerformClick();
+                app.Item("addROVWaypointToolStripMenuItem").PerformClick();
                 string name = ((List<string>)app.Field("waypoint_names")).Last();
                 app.Call("SetMapCenter", new PointF(0, 0));
                 app.Call("WaypointsMenuBuild");

@@ -35,7 +35,7 @@ namespace WelleMex.Tests
             var zooms = app.Ui(() => new[] { Tuple.Create(1f, 120), Tuple.Create(1f, -120), Tuple.Create(19.5f, 120), Tuple.Create(0.051f, -120) }.Select(c =>
             {
                 app.Call("SetZoom", c.Item1);
-                app.Call("pictureBox1_MouseWheel", app.Field("MapPicturebox"), new MouseEventArgs(MouseButtons.None, 0, 0, 0, c.Item2));
+                app.Call("MapPicturebox_MouseWheel", app.Field("MapPicturebox"), new MouseEventArgs(MouseButtons.None, 0, 0, 0, c.Item2));
                 return (float)app.Field("map_window_zoom_factor");
             }).ToArray());
             app.Ui(() => app.Call("SetZoom", 1f));

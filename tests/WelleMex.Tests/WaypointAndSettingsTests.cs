@@ -21,7 +21,7 @@ namespace WelleMex.Tests
             var added = app.Ui(() =>
             {
                 app.Item("clearWaypointsToolStripMenuItem").PerformClick();
-                app.Item("notImplementedToolStripMenuItem").PerformClick();
+                app.Item("addROVWaypointToolStripMenuItem").PerformClick();
                 app.Item("addBoatWaypointToolStripMenuItem").PerformClick();
                 return Tuple.Create(((List<string>)app.Field("waypoint_names")).ToList(), ((List<PointF>)app.Field("waypoint_lat_long")).ToList());
             });
@@ -43,7 +43,7 @@ namespace WelleMex.Tests
             string name = app.Ui(() =>
             {
                 app.Item("clearWaypointsToolStripMenuItem").PerformClick();
-                app.Item("notImplementedToolStripMenuItem").PerformClick();
+                app.Item("addROVWaypointToolStripMenuItem").PerformClick();
                 return ((List<string>)app.Field("waypoint_names"))[0];
             });
             string path = Path.Combine(App.Root, "waypoints.txt");
