@@ -7,17 +7,17 @@ namespace WelleMex
         /// <summary>
         /// Owning main form, required non-null; both handlers call into it.
         /// </summary>
-        private WelleMex Parent;
+        private WelleMex MainForm;
 
         public OptionsScreen(WelleMex parent)
         {
             InitializeComponent();
-            Parent = parent;
+            MainForm = parent;
         }
 
         private void CacheButton_Click(object sender, System.EventArgs e)
         {
-            Parent.CacheTilesAtCurrentMapCenter();
+            MainForm.CacheTilesAtCurrentMapCenter();
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace WelleMex
         /// </summary>
         private void OptionChange(object sender, System.EventArgs e)
         {
-            Parent.SavePersistence();
+            MainForm.SavePersistence();
         }
     }
 }
